@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Works only as a tag that Person finds when looking for a wood drop-off point.
+/// </summary>
+public class WoodDepositManager : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
