@@ -1,0 +1,27 @@
+using UnityEngine.UI;
+using Xunit;
+
+// The scene is static, so the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One test a job, through the scene that the example builds and the keys and buttons a player uses.
+/// </summary>
+public class JobTests
+{
+    [Fact]
+    public void StartDealsCardsOfTheCurrentLevelAndShowsTheHud()
+    {
+        VillageScene scene = VillageScene.Build();
+
+        Assert.Equal(31, scene.cards.generatedCardItems.Count);
+        for (int i = 0; i < 31; i++)
+        {
+            Assert.Equal(0, scene.cards.generatedCardItems[i].Level);
+            Assert.Equal(scene.cards.generatedCardItems[i].Name, scene.cards.generatedGameObjects[i].GetComponent<Image>().sprite.name);
+        }
+        Assert.Equal("X 100", scene.player.MoneyText.text);
+        Assert.Equal("X 3", scene.player.PeopleText.text);
+        Assert.Equal("X 2", scene.player.HouseText.text);
+    }
+}
