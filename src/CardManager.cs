@@ -75,7 +75,7 @@ public class CardManager : MonoBehaviour
 
     private void Upgrade_performed(InputAction.CallbackContext obj)
     {
-        
+        UpdgradeCards();
     }
 
     private void OnEnable()

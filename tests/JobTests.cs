@@ -24,4 +24,18 @@ public class JobTests
         Assert.Equal("X 3", scene.player.PeopleText.text);
         Assert.Equal("X 2", scene.player.HouseText.text);
     }
+
+    [Fact]
+    public void UpgradeRaisesTheLevelOfTheCardsThatGenerateAdds()
+    {
+        VillageScene scene = VillageScene.Build();
+
+        scene.Run("u");
+        Assert.Equal(1, scene.cards.CurrentLevel);
+        scene.Run("generate");
+
+        Assert.Equal(62, scene.cards.generatedCardItems.Count);
+        Assert.All(scene.cards.generatedCardItems.GetRange(0, 31), card => Assert.Equal(0, card.Level));
+        Assert.All(scene.cards.generatedCardItems.GetRange(31, 31), card => Assert.Equal("Big House", card.Name));
+    }
 }
