@@ -133,9 +133,8 @@ public class Person : MonoBehaviour
             {
                 return;
             }
-            // This is the BlockManager's own list, not a copy, so the removals inside
-            // GetWheatGenerator take full fields out of the shared list for good.
-            wheatGenerators = blockManager.wheatGenerators;
+            // The search works on a copy, so the full fields it drops stay on BlockManager's list.
+            wheatGenerators.AddRange(blockManager.wheatGenerators);
             GetWheatGenerator(wheatGenerators);
         }
         else if (jobType == JobType.WoodChopper)
@@ -146,7 +145,7 @@ public class Person : MonoBehaviour
             {
                 return;
             }
-            trees = blockManager.trees;
+            trees.AddRange(blockManager.trees);
             GetTree(trees);
         }
         // isGoingToWork is set only when a field or tree exists; if none does, the return skips it
@@ -156,10 +155,14 @@ public class Person : MonoBehaviour
     }
     /// <summary>
     /// Picks the nearest field and takes its first free slot; if both slots are taken, it drops
-    /// that field and tries again.
+    /// that field from the search and tries again, until no field is left.
     /// </summary>
     private void GetWheatGenerator(List<WheatGenerator> wheatGenerators)
     {
+        if(wheatGenerators.Count == 0)
+        {
+            return;
+        }
         int AssignArrayValue = 0;
         float TempDistance = 0;
         int CloserWheatGeneratorIndex = 0;
@@ -181,8 +184,6 @@ public class Person : MonoBehaviour
             AssignArrayValue++;
         }
 
-        // When every field is full, removing them one by one empties the list, and the next call
-        // reads index 0 of an empty list.
         if(wheatGenerators[CloserWheatGeneratorIndex].person1 != null && wheatGenerators[CloserWheatGeneratorIndex].person2 != null)
         {
             wheatGenerators.RemoveAt(CloserWheatGeneratorIndex);
@@ -207,18 +208,23 @@ public class Person : MonoBehaviour
 
     private void GetTree(List<TreeHealthTracker> trees)
     {
+        if (trees.Count == 0)
+        {
+            return;
+        }
         int AssignArrayValue = 0;
         float TempDistance = 0;
         int CloserTreeIndex = 0;
         foreach (var item in trees)
         {
-            // A destroyed tree still in the list compares equal to null; it is removed and the
-            // search starts again from the beginning.
+            // A destroyed tree still in the list compares equal to null; it is removed from
+            // BlockManager's list and from the search, and the search starts again.
             if(item == null)
             {
                 BlockManager blockManager = FindObjectOfType<BlockManager>();
-                blockManager.trees.RemoveAt(AssignArrayValue);
-                GetTree(blockManager.trees);
+                blockManager.trees.Remove(item);
+                trees.RemoveAt(AssignArrayValue);
+                GetTree(trees);
                 return;
             }
             float dist = Vector2.Distance(this.transform.position, item.transform.position);

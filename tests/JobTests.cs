@@ -38,4 +38,28 @@ public class JobTests
         Assert.All(scene.cards.generatedCardItems.GetRange(0, 31), card => Assert.Equal(0, card.Level));
         Assert.All(scene.cards.generatedCardItems.GetRange(31, 31), card => Assert.Equal("Big House", card.Name));
     }
+
+    [Fact]
+    public void AFullFieldLeavesTheNextFarmerIdleUntilASlotIsFreed()
+    {
+        VillageScene scene = VillageScene.Build();
+        var people = scene.strip.people;
+
+        foreach (string command in new[] { "tab", "j", "tab", "j", "tab", "j" })
+        {
+            scene.Run(command);
+        }
+        Assert.Same(people[0], scene.field.person1);
+        Assert.Same(people[1], scene.field.person2);
+        Assert.Equal(JobType.Farmer, people[2].jobType);
+        Assert.Null(people[2].wheatGenerator1);
+
+        // The first farmer becomes a woodchopper; the third, asked again (woodchopper, then farmer), takes its slot.
+        foreach (string command in new[] { "tab", "j", "tab", "tab", "j", "j" })
+        {
+            scene.Run(command);
+        }
+        Assert.Same(people[2], scene.field.person1);
+        Assert.Single(scene.strip.wheatGenerators);
+    }
 }
