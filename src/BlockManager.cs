@@ -28,6 +28,10 @@ public class BlockManager : MonoBehaviour
     {
         playerControl.Player.Enable();
     }
+    private void OnDisable()
+    {
+        playerControl.Player.Disable();
+    }
     private void Start()
     {
 

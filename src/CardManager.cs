@@ -83,6 +83,11 @@ public class CardManager : MonoBehaviour
         playerControls.Player.Enable();
     }
 
+    private void OnDisable()
+    {
+        playerControls.Player.Disable();
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -63,6 +63,10 @@ public class Person : MonoBehaviour
         FindObjectOfType<PlayerManager>().TotalPeople++;
         FindObjectOfType<BlockManager>().people.Add(this);
     }
+    private void OnDisable()
+    {
+        playerControl.Player.Disable();
+    }
     private void Start()
     {
         playerControl.Player.ChangeJobs.performed += ChangeJobs_performed;

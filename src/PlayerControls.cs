@@ -39,5 +39,10 @@ public class PlayerControls
         {
             map.Enable();
         }
+
+        public void Disable()
+        {
+            map.Disable();
+        }
     }
 }

@@ -20,6 +20,10 @@ public class TutorialManager : MonoBehaviour
     {
         playerControls.Player.Enable();
     }
+    private void OnDisable()
+    {
+        playerControls.Player.Disable();
+    }
     // Start is called before the first frame update
     void Start()
     {

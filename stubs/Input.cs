@@ -35,6 +35,11 @@ namespace UnityEngine.InputSystem
             }
         }
 
+        public void Disable()
+        {
+            enabled.Remove(this);
+        }
+
         internal static string KeyOf(string path) => path.Substring(path.LastIndexOf('/') + 1);
 
         /// <summary>

@@ -47,6 +47,7 @@ namespace UnityEngine
 
         public static void Destroy(GameObject obj)
         {
+            obj.SetActive(false);
             obj.destroyed = true;
             obj.components.ForEach(c => c.destroyed = true);
             GameObject.scene.Remove(obj);
@@ -98,10 +99,15 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             bool activating = value && !activeSelf;
+            bool deactivating = !value && activeSelf;
             activeSelf = value;
             if (activating)
             {
                 components.OfType<MonoBehaviour>().ToList().ForEach(b => b.Enable());
+            }
+            if (deactivating)
+            {
+                components.OfType<MonoBehaviour>().ToList().ForEach(b => b.Disable());
             }
         }
     }
@@ -139,7 +145,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Awake, OnEnable, Start and Update are found by name, private ones too, as Unity does.
+    /// Awake, OnEnable, OnDisable, Start and Update are found by name, private ones too, as Unity does.
     /// </summary>
     public class MonoBehaviour : Component
     {
@@ -155,6 +161,8 @@ namespace UnityEngine
             }
             Call("OnEnable");
         }
+
+        internal void Disable() => Call("OnDisable");
 
         internal void Tick()
         {
