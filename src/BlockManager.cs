@@ -110,8 +110,7 @@ public class BlockManager : MonoBehaviour
         {
             return;
         }
-        // Only exactly -1 or 1 places a block; any other value, such as the 0 sent when no side
-        // was chosen, places nothing.
+        // Only exactly -1 or 1 places a block; any other value places nothing.
         if(leftOrRight == -1)
         {
             GameObject block = Instantiate(BlockPrefab, this.transform.position, Quaternion.identity);

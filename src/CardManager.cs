@@ -42,8 +42,8 @@ public class CardManager : MonoBehaviour
         if(generatedCardItems.Count > 0 )
         {
             
-            // If neither side has been chosen yet, the offset stays at 0, so the money is spent
-            // but AddBlock places nothing.
+            // If neither side has been chosen yet, the offset stays at 0, and nothing is spent or
+            // placed.
             float LeftOrRightOffset = 0;
             if(isLeftSelected == true)
             {
@@ -52,6 +52,10 @@ public class CardManager : MonoBehaviour
             if(isRightSelected == true)
             {
                 LeftOrRightOffset = 1;
+            }
+            if(LeftOrRightOffset == 0)
+            {
+                return;
             }
             PlayerManager playerManager = FindObjectsOfType<PlayerManager>()[0];
 

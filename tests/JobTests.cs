@@ -91,6 +91,10 @@ public class JobTests
         VillageScene scene = VillageScene.Build();
         CardItem top = scene.cards.generatedCardItems[30];
 
+        scene.Run("space");
+        Assert.Equal("X 100", scene.player.MoneyText.text);
+        Assert.Equal(31, scene.cards.generatedCardItems.Count);
+
         scene.Run("rightArrow");
         scene.Run("space");
         Assert.Equal("X 80", scene.player.MoneyText.text);
@@ -191,17 +195,17 @@ public class JobTests
     }
 
     [Fact]
-    public void SpendingWithNoSideChosenPlaysTheMoneySoundAndPlacesNothing()
+    public void SpendingPlaysTheMoneySound()
     {
         VillageScene scene = VillageScene.Build();
         AudioSource audio = scene.player.GetComponent<AudioSource>();
         Assert.False(audio.isPlaying);
 
+        scene.Run("leftArrow");
         scene.Run("space");
 
         Assert.True(audio.isPlaying);
         Assert.Same(scene.player.MoneySound, audio.clip);
         Assert.Equal("X 80", scene.player.MoneyText.text);
-        Assert.Equal((2, 2), (scene.strip.LeftSide, scene.strip.RightSide));
     }
 }
