@@ -166,6 +166,12 @@ public class BlockManager : MonoBehaviour
                 Destroy(people[i].gameObject);
             }
             people.RemoveRange(people.Count - idiotPeople,idiotPeople);
+            // A selection past the shortened list is dropped, and the next select press starts at 0.
+            if(personSelected > people.Count-1)
+            {
+                personSelected = 0;
+                hasSelectedPerson = false;
+            }
             playerManager.TotalPeople-= idiotPeople;
             updatedText += idiotPeople.ToString() + " have left the town due to lack of houses. \n";
         }

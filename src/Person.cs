@@ -129,6 +129,13 @@ public class Person : MonoBehaviour
     }
     private void AssignJob()
     {
+        // The old slot has been freed; the new job starts without the old field or tree, its slot,
+        // its work or the goods carried.
+        wheatGenerator1 = null;
+        tree = null;
+        personType = PersonType.None;
+        isAtWork = false;
+        isGoingToDeposit = false;
         if (jobType == JobType.Farmer)
         {
             BlockManager blockManager = FindObjectOfType<BlockManager>();

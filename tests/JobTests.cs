@@ -56,13 +56,25 @@ public class JobTests
         Assert.Equal(JobType.Farmer, people[2].jobType);
         Assert.Null(people[2].wheatGenerator1);
 
-        // The first farmer becomes a woodchopper; the third, asked again (woodchopper, then farmer), takes its slot.
-        foreach (string command in new[] { "tab", "j", "tab", "tab", "j", "j" })
+        // The third goes to the tree, back to farming with no field free, and to the tree again.
+        foreach (string command in new[] { "j", "j", "j" })
+        {
+            scene.Run(command);
+        }
+        Assert.Same(people[2], scene.tree.person1);
+
+        // The first farmer becomes a woodchopper; the third, made a farmer again, takes its slot.
+        foreach (string command in new[] { "tab", "j", "tab", "tab", "j" })
         {
             scene.Run(command);
         }
         Assert.Same(people[2], scene.field.person1);
         Assert.Single(scene.strip.wheatGenerators);
+
+        // The first, a farmer again with the field full, does not go back to its old field.
+        scene.Run("tab");
+        scene.Run("j");
+        Assert.Null(people[0].wheatGenerator1);
     }
 
     [Fact]
@@ -155,6 +167,14 @@ public class JobTests
         Assert.True(scene.tree == null);
         Assert.Equal(JobType.None, woodchopper.jobType);
         Assert.False(woodchopper.isGoingToWork || woodchopper.isAtWork || woodchopper.isGoingToDeposit);
+
+        // The farmer, made a woodchopper while at work with no tree left, stops working.
+        foreach (string command in new[] { "tab", "tab", "j" })
+        {
+            scene.Run(command);
+        }
+        scene.Wait(5);
+        Assert.False(farmer.isAtWork || farmer.isGoingToDeposit);
     }
 
     [Fact]
@@ -185,9 +205,16 @@ public class JobTests
     public void EndOfDaySendsAwayTheUnhousedAndPaysTheRest()
     {
         VillageScene scene = VillageScene.Build();
+        var people = scene.strip.people;
 
-        scene.Run("endday");
+        // The third, selected, tries the field and the tree and farms with no field free, then leaves.
+        foreach (string command in new[] { "tab", "j", "tab", "j", "tab", "j", "j", "j", "endday", "tab" })
+        {
+            scene.Run(command);
+        }
 
+        Assert.True(people[0].isSelected);
+        Assert.Same(people[0], scene.field.person1);
         Assert.Equal(2, scene.strip.people.Count);
         Assert.Equal("X 2", scene.player.PeopleText.text);
         Assert.Equal("X 120", scene.player.MoneyText.text);
