@@ -157,28 +157,28 @@ public class BlockManager : MonoBehaviour
         if (people.Count > playerManager.TotalHouses)
         {
             // For example, 5 people and 3 houses give 2 leavers, at indices 4 and 3.
-            int idiotPeople = people.Count - playerManager.TotalHouses;
+            int leavingPeople = people.Count - playerManager.TotalHouses;
             // The loop runs from the end of the list backwards and only destroys objects; the list
             // entries are removed afterwards, all at once, by RemoveRange.
-            for (int i = people.Count -1; i > people.Count -1- idiotPeople; i--)
+            for (int i = people.Count -1; i > people.Count -1- leavingPeople; i--)
             {
                 people[i].Leave();
                 Destroy(people[i].gameObject);
             }
-            people.RemoveRange(people.Count - idiotPeople,idiotPeople);
+            people.RemoveRange(people.Count - leavingPeople,leavingPeople);
             // A selection past the shortened list is dropped, and the next select press starts at 0.
             if(personSelected > people.Count-1)
             {
                 personSelected = 0;
                 hasSelectedPerson = false;
             }
-            playerManager.TotalPeople-= idiotPeople;
-            updatedText += idiotPeople.ToString() + " have left the town due to lack of houses. \n";
+            playerManager.TotalPeople-= leavingPeople;
+            updatedText += leavingPeople.ToString() + " have left the town due to lack of houses. \n";
         }
         // The payout uses the count after the leavers are gone, so only housed villagers are paid.
-        int moneyEranredPerDay = people.Count * MoneyPerDay;
-        playerManager.AddMoney(moneyEranredPerDay);
-        updatedText += moneyEranredPerDay.ToString() + " Gold Coins earned from " + people.Count.ToString() + " People.";
+        int moneyEarnedPerDay = people.Count * MoneyPerDay;
+        playerManager.AddMoney(moneyEarnedPerDay);
+        updatedText += moneyEarnedPerDay.ToString() + " Gold Coins earned from " + people.Count.ToString() + " People.";
         FindObjectOfType<NotificationManager>().ShowNotification(updatedText);
     }
     public void HandleScrollTo(Transform TargetTransform)

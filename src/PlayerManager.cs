@@ -52,9 +52,9 @@ public class PlayerManager : MonoBehaviour
         PlayMoneySound();
     }
     
-    public void AddMoney(int MoneyRequired)
+    public void AddMoney(int MoneyEarned)
     {
-        Money += MoneyRequired;
+        Money += MoneyEarned;
         PlayMoneySound();
     }
 
