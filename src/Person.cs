@@ -47,7 +47,7 @@ public class Person : MonoBehaviour
     public bool isGoingToDeposit;
     private WoodDepositManager woodDepositManager;
     private FoodDepositManager foodDepositManager;
-    private float CurretTimeSpendAtWork;
+    private float CurrentTimeSpendAtWork;
      PersonType personType;
     private PlayerControls playerControl;
     private void Awake()
@@ -174,7 +174,7 @@ public class Person : MonoBehaviour
         {
             return;
         }
-        int AssignArrayValue = 0;
+        int ItemIndex = 0;
         float TempDistance = 0;
         int CloserWheatGeneratorIndex = 0;
         foreach(var item in wheatGenerators)
@@ -182,17 +182,17 @@ public class Person : MonoBehaviour
             float dist = Vector2.Distance(this.transform.position, item.transform.position);
             // The first item seeds the minimum; the strict < keeps the earliest of two equally
             // near items.
-            if(AssignArrayValue == 0)
+            if(ItemIndex == 0)
             {
                 TempDistance = dist;
             }
             if(dist < TempDistance)
             {
                 // pick this
-                CloserWheatGeneratorIndex = AssignArrayValue;
+                CloserWheatGeneratorIndex = ItemIndex;
                 TempDistance = dist;
             }
-            AssignArrayValue++;
+            ItemIndex++;
         }
 
         if(wheatGenerators[CloserWheatGeneratorIndex].person1 != null && wheatGenerators[CloserWheatGeneratorIndex].person2 != null)
@@ -223,7 +223,7 @@ public class Person : MonoBehaviour
         {
             return;
         }
-        int AssignArrayValue = 0;
+        int ItemIndex = 0;
         float TempDistance = 0;
         int CloserTreeIndex = 0;
         foreach (var item in trees)
@@ -234,22 +234,22 @@ public class Person : MonoBehaviour
             {
                 BlockManager blockManager = FindObjectOfType<BlockManager>();
                 blockManager.trees.Remove(item);
-                trees.RemoveAt(AssignArrayValue);
+                trees.RemoveAt(ItemIndex);
                 GetTree(trees);
                 return;
             }
             float dist = Vector2.Distance(this.transform.position, item.transform.position);
-            if (AssignArrayValue == 0)
+            if (ItemIndex == 0)
             {
                 TempDistance = dist;
             }
             if (dist < TempDistance)
             {
                 // pick this
-                CloserTreeIndex = AssignArrayValue;
+                CloserTreeIndex = ItemIndex;
                 TempDistance = dist;
             }
-            AssignArrayValue++;
+            ItemIndex++;
         }
 
         if (trees[CloserTreeIndex].person1 != null && trees[CloserTreeIndex].person2 != null)
@@ -277,23 +277,23 @@ public class Person : MonoBehaviour
 
     private void GetFoodDeposit(FoodDepositManager[] foodDepositManagers)
     {
-        int AssignArrayValue = 0;
+        int ItemIndex = 0;
         float TempDistance = 0;
-        int CloserWheatGeneratorIndex = 0;
+        int CloserFoodDepositIndex = 0;
         foreach (var item in foodDepositManagers)
         {
             float dist = Vector2.Distance(this.transform.position, item.transform.position);
-            if (AssignArrayValue == 0)
+            if (ItemIndex == 0)
             {
                 TempDistance = dist;
             }
             if (dist < TempDistance)
             {
                 // pick this
-                CloserWheatGeneratorIndex = AssignArrayValue;
+                CloserFoodDepositIndex = ItemIndex;
                 TempDistance = dist;
             }
-            AssignArrayValue++;
+            ItemIndex++;
         }
         // With no deposits, the previous deposit, or none, is kept, and a villager without a
         // deposit stays in the going-to-deposit state.
@@ -301,34 +301,34 @@ public class Person : MonoBehaviour
         {
             return;
         }
-        foodDepositManager = foodDepositManagers[CloserWheatGeneratorIndex];
+        foodDepositManager = foodDepositManagers[CloserFoodDepositIndex];
     }
 
     private void GetWoodDeposit(WoodDepositManager[] woodDepositManagers)
     {
-        int AssignArrayValue = 0;
+        int ItemIndex = 0;
         float TempDistance = 0;
-        int CloserWheatGeneratorIndex = 0;
+        int CloserWoodDepositIndex = 0;
         foreach (var item in woodDepositManagers)
         {
             float dist = Vector2.Distance(this.transform.position, item.transform.position);
-            if (AssignArrayValue == 0)
+            if (ItemIndex == 0)
             {
                 TempDistance = dist;
             }
             if (dist < TempDistance)
             {
                 // pick this
-                CloserWheatGeneratorIndex = AssignArrayValue;
+                CloserWoodDepositIndex = ItemIndex;
                 TempDistance = dist;
             }
-            AssignArrayValue++;
+            ItemIndex++;
         }
         if (woodDepositManagers.Length == 0)
         {
             return;
         }
-        woodDepositManager = woodDepositManagers[CloserWheatGeneratorIndex];
+        woodDepositManager = woodDepositManagers[CloserWoodDepositIndex];
     }
     private void Update()
     {
@@ -386,14 +386,14 @@ public class Person : MonoBehaviour
         {
             // This keeps counting while the villager walks to the deposit, because isAtWork is
             // cleared only when the wait is over.
-            CurretTimeSpendAtWork += Time.deltaTime;
-            if(CurretTimeSpendAtWork >= TimeSpendAtWork)
+            CurrentTimeSpendAtWork += Time.deltaTime;
+            if(CurrentTimeSpendAtWork >= TimeSpendAtWork)
             {
                 GetNearestDeposit();
                 isGoingToWork = false;
                 isGoingToDeposit = true;
                 isAtWork = false;
-                CurretTimeSpendAtWork = 0;
+                CurrentTimeSpendAtWork = 0;
                 // A chop takes 5 health; the tree can be destroyed here and clear this villager's
                 // job before the villager reaches the deposit.
                 if (jobType == JobType.WoodChopper)
